@@ -282,7 +282,7 @@ namespace showroom
             else
             {
                 // An image with no log entry uses the colour returned by systray.getColor.
-                clr = showroom.systray.getColor().ToArgb();
+                clr = systray.getColor().ToArgb();
             }
         }//getPicData
         //used to open the cycling from the context menu

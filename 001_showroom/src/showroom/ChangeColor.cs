@@ -25,7 +25,7 @@ namespace showroom
             int[] colE = { ColorTranslator.ToWin32(cl) }; //determines the outline color and 
                                                           //prepares it to be sent out according
                                                           //to the rules of Windows
-            oldColor = Color.FromArgb(WinAPI.GetSysColor(1));
+            oldColor = ColorTranslator.FromWin32(WinAPI.GetSysColor(1));
             WinAPI.SetSysColors(1, COLOR_DESKTOP, colE);
             RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Control Panel\Colors", true);
             // Writing the colour to the registry makes it persist across logons. It always writes

@@ -2,7 +2,7 @@
 # Source it with the programs' folder:  . stubs/windows.sh build
 # Where a part is missing it sets up what every Windows user profile has:
 #   WINDIR (default $HOME/Windows) holding Web\Wallpaper;
-#   LocalApplicationData\Microsoft (Wallpaper0.bmp, Wallpaper1.bmp) and My Pictures;
+#   LocalApplicationData\Microsoft (Wallpaper0.bmp, Wallpaper1.bmp), My Pictures and the Desktop;
 #   the registry keys HKCU\Control Panel\Desktop (WallpaperStyle, TileWallpaper),
 #   HKCU\Control Panel\Colors (Background) and HKLM\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall
 #   (Mono keeps its registry in files, the names of its key folders in lower case);
@@ -16,7 +16,7 @@ export WINDIR=${WINDIR:-$HOME/Windows}
 export MONO_IOMAP=all
 export LD_LIBRARY_PATH=$programs${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}
 
-mkdir -p "$WINDIR/Web/Wallpaper" "${XDG_DATA_HOME:-$HOME/.local/share}/Microsoft" "$HOME/Pictures"
+mkdir -p "$WINDIR/Web/Wallpaper" "${XDG_DATA_HOME:-$HOME/.local/share}/Microsoft" "$HOME/Pictures" "$HOME/Desktop"
 # Mono's GDI+ saves a picture under its path as written, backslashes and all: this name leads
 # the bitmap that Showroom makes to Web/Wallpaper.
 [ -L "$WINDIR/Web\\Wallpaper\\Showroom.bmp" ] ||

@@ -22,6 +22,7 @@ namespace showroom.Tests
     public abstract class ShowroomTest : IDisposable
     {
         protected readonly string folder;
+        protected readonly List<systray> forms = new List<systray>();
 
         protected ShowroomTest()
         {
@@ -44,13 +45,26 @@ namespace showroom.Tests
         {
             if (Cycler.alpha != null)
                 Cycler.alpha.Dispose();
-            foreach (systray form in Application.OpenForms.OfType<systray>().ToList())
+            foreach (systray form in forms)
             {
                 Field<System.Timers.Timer>(form, "clear").Dispose();
                 form.Dispose();
+                // Mono finalizes a tray icon that showed a balloon even after its Dispose, when
+                // the display is gone and the finalizer ends the test run.
+                GC.SuppressFinalize(Field<NotifyIcon>(form, "myicon"));
             }
             Environment.CurrentDirectory = Path.GetTempPath();
             Directory.Delete(folder, true);
+        }
+
+        /// <summary>Showroom's window as Main makes it, shown or not.</summary>
+        protected systray Showroom(bool shown)
+        {
+            systray form = new systray();
+            forms.Add(form);
+            if (shown)
+                form.Show();
+            return form;
         }
 
         protected static string Windir { get { return Environment.GetEnvironmentVariable("WINDIR"); } }
@@ -138,22 +152,28 @@ namespace showroom.Tests
 
         /// <summary>
         /// Does what the user does, then answers the dialogs that it opens, in turn, as the user
-        /// would; returns their captions. A dialog with no answer left is closed.
+        /// would; returns their captions. A dialog with no answer left, or still open after its
+        /// answer, is closed.
         /// </summary>
         protected static List<string> Answering(Action does, params Action<Form>[] answers)
         {
             List<string> captions = new List<string>();
             Queue<Action<Form>> left = new Queue<Action<Form>>(answers);
-            HashSet<Form> answered = new HashSet<Form>();
+            Dictionary<Form, int> answered = new Dictionary<Form, int>();
             using (Timer timer = new Timer { Interval = 150 })
             {
                 timer.Tick += delegate
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>()
-                        .FirstOrDefault(form => form.Modal && form.Visible && !answered.Contains(form));
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(form => form.Modal && form.Visible);
                     if (dialog == null)
                         return;
-                    answered.Add(dialog);
+                    if (answered.ContainsKey(dialog))
+                    {
+                        if (++answered[dialog] > 20)
+                            dialog.Close();
+                        return;
+                    }
+                    answered[dialog] = 0;
                     captions.Add(dialog.Text);
                     if (left.Count > 0)
                         left.Dequeue()(dialog);

@@ -20,6 +20,7 @@ namespace showroom.Tests
             {
                 user.Stop();
                 systray form = Application.OpenForms.OfType<systray>().Single();
+                forms.Add(form);
                 tabs = Field<TabControl>(form, "tabs").TabPages.Cast<TabPage>().Select(page => page.Text).ToArray();
                 ContextMenu tray = Field<NotifyIcon>(form, "myicon").ContextMenu;
                 menu = tray.MenuItems.Cast<MenuItem>().Select(item => item.Text).ToArray();
@@ -44,8 +45,7 @@ namespace showroom.Tests
         [Fact]
         public void TheWindowHidesAndShowsButDoesNotClose()
         {
-            systray form = new systray();
-            form.Show();
+            systray form = Showroom(true);
             Settle();
             NotifyIcon icon = Field<NotifyIcon>(form, "myicon");
             MethodInfo doubleClick = typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);

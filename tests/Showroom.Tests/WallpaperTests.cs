@@ -19,18 +19,11 @@ namespace showroom.Tests
             Answering(() => Click(form, "colorButton"), Press("OK"));
         }
 
-        static systray Shown()
-        {
-            systray form = new systray();
-            form.Show();
-            return form;
-        }
-
         [Fact]
         public void ApplyYesSetsTheWallpaperStyleAndColourAndLogsThem()
         {
             string picture = Picture("beach.jpg", Color.Red);
-            systray form = Shown();
+            systray form = Showroom(true);
             Choose(form, picture, 2, blue);
             Assert.Equal(picture, Field<PictureBox>(form, "Preview").ImageLocation);
 
@@ -52,7 +45,7 @@ namespace showroom.Tests
         public void ApplyNoPutsThePreviousWallpaperAndColourBack()
         {
             string kept = Picture("kept.bmp", Color.Green);
-            systray form = Shown();
+            systray form = Showroom(true);
             Choose(form, kept, 1, blue);
             Answering(() => Click(form, "apply"), Press("Yes"));
             Assert.Equal("1", RegistryValue(@"Control Panel\Desktop", "TileWallpaper"));
@@ -69,7 +62,7 @@ namespace showroom.Tests
         [Fact]
         public void ApplyWithoutAPictureSaysSoAndLeavesTheDesktop()
         {
-            systray form = Shown();
+            systray form = Showroom(true);
             Assert.Equal(new[] { "Showroom: No Picture" }, Answering(() => Click(form, "apply"), Press("OK")));
             Assert.Equal("", Wallpaper);
             Assert.False(File.Exists(Log));
@@ -79,7 +72,7 @@ namespace showroom.Tests
         public void ResetClearsTheChoicesOnEveryTabAndCancelAlsoHides()
         {
             string picture = Picture("a.bmp", Color.Green);
-            systray form = Shown();
+            systray form = Showroom(true);
             Choose(form, picture, 1, blue);
             Field<TextBox>(form, "cycDirTextBox").Text = folder;
             Field<ComboBox>(form, "hoursBox").SelectedItem = 2;

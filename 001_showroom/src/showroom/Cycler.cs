@@ -55,13 +55,15 @@ namespace showroom
             alpha = null; //remove the previous one
             kill();
             cycleflag = 1;
-            buildList();
             // For example, hours=1 and minutes=30 give (3600+1800)*1000 = 5,400,000 ms.
             terval = ((double)(hours * 3600) + (double)(minutes * 60)) * 1000; //calculate the number of milliseconds between cycles
             alpha = new System.Timers.Timer(terval);
             alpha.Enabled = true; //always on
             alpha.AutoReset = true; //always repeat
             alpha.Elapsed += new System.Timers.ElapsedEventHandler(pickAFile); //upon intervals call pickAFile
+            // The list is built once the timer exists, so that an empty folder or a single
+            // picture can kill it.
+            buildList();
         }//cycling
         //creates the list for the cycler to use
         private void buildList()

@@ -960,14 +960,13 @@ namespace showroom
         {
             if (open_file_button_Click2())
             {
-                // A log hit supplies the style index as text in log[0] and a color name in log[1].
-                // A non-numeric index throws from Int32.Parse, and an unknown name yields a color
-                // with all ARGB parts zero.
+                // A log hit supplies the style index as text in log[0] and the logged color in
+                // log[1]. A non-numeric index throws from Int32.Parse.
                 string[] log = CheckLog.func(getImgLoc());
                 if (log != null)
                 {
                     setNum(Int32.Parse(log[0]));
-                    setColor(Color.FromName(log[1]));
+                    setColor(LogTab.findColor(log[1]));
                 }
 
                 apply_Click(null, null);

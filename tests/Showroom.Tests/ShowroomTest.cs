@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -85,11 +84,6 @@ namespace showroom.Tests
         static string State(string key)
         {
             return File.ReadAllLines(DesktopState).Single(line => line.StartsWith(key)).Substring(key.Length);
-        }
-
-        protected static void SetDesktopColour(Color colour)
-        {
-            File.WriteAllText(DesktopState, "wallpaper=\ncolour=" + ColorTranslator.ToWin32(colour) + "\n");
         }
 
         protected static string RegistryValue(string key, string name)

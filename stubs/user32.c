@@ -5,6 +5,8 @@
  * state file, $WINDIR/desktop.state, that a run can read back:
  *     wallpaper=<path of the wallpaper, empty for none>
  *     colour=<the desktop's COLORREF, 0x00BBGGRR, in decimal>
+ * As Windows does, it keeps its own copy of the wallpaper, $WINDIR/desktop.bmp, so that the
+ * desktop stays as it is when the picture it was set from is deleted.
  * Mono finds it as libuser32.dll.so (stubs/windows.sh builds it beside the programs).
  */
 #include <stdio.h>
@@ -19,12 +21,43 @@
 static char wallpaper[4096];
 static int colour;
 
-static const char *state_file(void)
+static const char *windir_file(const char *name)
 {
     static char path[4096];
     const char *windir = getenv("WINDIR");
-    snprintf(path, sizeof path, "%s/desktop.state", windir ? windir : ".");
+    snprintf(path, sizeof path, "%s/%s", windir ? windir : ".", name);
     return path;
+}
+
+static const char *state_file(void)
+{
+    return windir_file("desktop.state");
+}
+
+/* The desktop's own copy of the wallpaper; none removes it. */
+static int keep_copy(void)
+{
+    char block[8192];
+    size_t n;
+    int ok = 1;
+    FILE *from, *to;
+    if (!wallpaper[0]) {
+        remove(windir_file("desktop.bmp"));
+        return 1;
+    }
+    from = fopen(wallpaper, "rb");
+    if (!from)
+        return 0;
+    to = fopen(windir_file("desktop.bmp"), "wb");
+    if (!to) {
+        fclose(from);
+        return 0;
+    }
+    while ((n = fread(block, 1, sizeof block, from)) > 0)
+        if (fwrite(block, 1, n, to) != n)
+            ok = 0;
+    fclose(from);
+    return fclose(to) == 0 && ok;
 }
 
 static void load(void)
@@ -67,7 +100,7 @@ int SystemParametersInfo(int action, int param, char *lparam, int winini)
         /* As on Windows, a picture that cannot be read is refused; none clears the wallpaper. */
         if (wallpaper[0] && access(wallpaper, R_OK) != 0)
             return 0;
-        return save();
+        return keep_copy() && save();
     }
     if (action == SPI_GETDESKWALLPAPER) {
         if (!lparam || param <= 0)

@@ -14,6 +14,8 @@ programs=$(cd "$1" && pwd)
 
 export WINDIR=${WINDIR:-$HOME/Windows}
 export MONO_IOMAP=all
+# Mono finalizes a tray icon that was shown even after its Dispose, and then hangs or dies at exit.
+export MONO_GC_DEBUG=do-not-finalize=System.Windows.Forms.NotifyIcon
 export LD_LIBRARY_PATH=$programs${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}
 
 mkdir -p "$WINDIR/Web/Wallpaper" "${XDG_DATA_HOME:-$HOME/.local/share}/Microsoft" "$HOME/Pictures" "$HOME/Desktop"

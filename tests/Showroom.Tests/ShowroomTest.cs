@@ -48,9 +48,6 @@ namespace showroom.Tests
             {
                 Field<System.Timers.Timer>(form, "clear").Dispose();
                 form.Dispose();
-                // Mono finalizes a tray icon that showed a balloon even after its Dispose, when
-                // the display is gone and the finalizer ends the test run.
-                GC.SuppressFinalize(Field<NotifyIcon>(form, "myicon"));
             }
             Environment.CurrentDirectory = Path.GetTempPath();
             Directory.Delete(folder, true);
@@ -106,10 +103,10 @@ namespace showroom.Tests
             return path;
         }
 
-        /// <summary>The colour of the wallpaper bitmap that Showroom made.</summary>
-        protected static Color WallpaperPixel()
+        /// <summary>The colour of a wallpaper bitmap.</summary>
+        protected static Color Pixel(string bitmapFile)
         {
-            using (Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(ShowroomBmp))))
+            using (Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(bitmapFile))))
                 return bitmap.GetPixel(1, 1);
         }
 

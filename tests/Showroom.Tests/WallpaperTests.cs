@@ -30,7 +30,7 @@ namespace showroom.Tests
             Assert.Equal(new[] { "Showroom: Final Decision" }, Answering(() => Click(form, "apply"), Press("Yes")));
 
             Assert.Equal(ShowroomBmp, Wallpaper);
-            Color pixel = WallpaperPixel();
+            Color pixel = Pixel(ShowroomBmp);
             Assert.True(pixel.R > 200 && pixel.G < 50 && pixel.B < 50, pixel.ToString());
             Assert.Equal(blue.ToArgb(), DesktopColour.ToArgb());
             Assert.Equal("2", RegistryValue(@"Control Panel\Desktop", "WallpaperStyle"));
@@ -53,8 +53,11 @@ namespace showroom.Tests
 
             Assert.Equal(new[] { "Showroom: Final Decision" }, Answering(() => Click(form, "apply"), Press("No")));
 
-            // The wallpaper kept before comes back through its copy, Wallpaper0.bmp.
+            // The wallpaper kept before comes back through its copy, Wallpaper0.bmp, which the
+            // desktop keeps a copy of in turn.
             Assert.Equal(Path.Combine(Path.GetDirectoryName(Wallpaper1), "Wallpaper0.bmp"), Wallpaper);
+            Color pixel = Pixel(Path.Combine(Windir, "desktop.bmp"));
+            Assert.True(pixel.G > 100 && pixel.R < 50 && pixel.B < 50, pixel.ToString());
             Assert.Equal(blue.ToArgb(), DesktopColour.ToArgb());
             Assert.Equal(kept + "\n1\n" + blue.ToArgb() + "\n", File.ReadAllText(Log));
         }

@@ -12,7 +12,6 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <unistd.h>
 
 #define SPI_SETDESKWALLPAPER 20
 #define SPI_GETDESKWALLPAPER 0x73
@@ -97,9 +96,8 @@ int SystemParametersInfo(int action, int param, char *lparam, int winini)
         for (c = wallpaper; *c; c++)  /* a Windows path: backslashes separate its folders */
             if (*c == '\\')
                 *c = '/';
-        /* As on Windows, a picture that cannot be read is refused; none clears the wallpaper. */
-        if (wallpaper[0] && access(wallpaper, R_OK) != 0)
-            return 0;
+        /* As on Windows, a picture that cannot be read is refused (keep_copy cannot open it);
+           none clears the wallpaper. */
         return keep_copy() && save();
     }
     if (action == SPI_GETDESKWALLPAPER) {

@@ -67,10 +67,8 @@ namespace Uninstaller
                                MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
                         if (result == DialogResult.Yes)
                         {
-                            // This deletes the whole current directory recursively, not only
-                            // log.txt, and the log file only decides whether the question is
-                            // asked.
-                            Directory.Delete(System.Environment.CurrentDirectory, true);
+                            foreach (string logfile in new string[] { "log.txt", "logold.txt" })
+                                File.Delete(Path.Combine(System.Environment.CurrentDirectory, logfile));
                         }
                     }
                 }

@@ -47,13 +47,21 @@ namespace showroom.Tests
             Assert.Equal(60000, Cycler.alpha.Interval);
             AssertShows(red, "2", "0", Color.Black);
 
-            Call(Field<Cycler>(form, "cyc"), "pickAFile", null, null); // the timer's tick
+            Cycler cyc = Field<Cycler>(form, "cyc");
+            Call(cyc, "pickAFile", null, null); // the timer's tick
             AssertShows(blue, "1", "1", logged);
+            Call(cyc, "pickAFile", null, null); // a picture with no entry takes the chosen style and colour
+            AssertShows(red, "2", "0", Color.Black);
 
             Field<MenuItem>(form, "menu_show").PerformClick();
             Call(form, "clearMe", null, null);
             Assert.StartsWith("The Timer is currently set for:\n0 hours and 1 minutes.\n\nTime left until next change:\nSeconds: ",
                     Field<Label>(form, "showTimer").Text);
+
+            File.Delete(red);
+            File.Delete(blue);
+            Assert.Equal(new[] { "" }, Answering(() => Call(cyc, "pickAFile", null, null), Press("OK"))); // "Directory is empty."
+            Assert.False(Cycler.alpha.Enabled);
         }
 
         [Fact]

@@ -41,12 +41,15 @@ namespace showroom.Tests
             Click(form, "logCancelBtn");
             Assert.Equal(shown, box.Text);
 
-            box.Text = shown.Replace("Stretched", "Tiled");
+            // The user also adds a picture of their own, with no style or colour lines.
+            string added = Picture("added.bmp", Color.Red);
+            box.Text = shown.Replace("Stretched", "Tiled") + added;
             Assert.Equal(new[] { "Showroom: Warning!" }, Answering(() => Click(form, "logSaveBtn"), Press("Yes")));
 
-            Assert.Equal(picture + "\n1\n" + colour + "\n", File.ReadAllText(Log));
+            string black = Color.FromArgb(255, 0, 0, 0).ToString();
+            Assert.Equal(picture + "\n1\n" + colour + "\n" + added + "\n0\n" + black + "\n", File.ReadAllText(Log));
             Assert.Equal(written, File.ReadAllText(Path.Combine(folder, "logold.txt")));
-            Assert.Equal(picture + "\n\tTiled\n\t" + colour + "\n", box.Text);
+            Assert.Equal(picture + "\n\tTiled\n\t" + colour + "\n" + added + "\n\tCentered\n\t" + black + "\n", box.Text);
         }
 
         [Fact]

@@ -28,9 +28,9 @@ namespace showroom
             oldColor = ColorTranslator.FromWin32(WinAPI.GetSysColor(1));
             WinAPI.SetSysColors(1, COLOR_DESKTOP, colE);
             RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Control Panel\Colors", true);
-            // Writing the colour to the registry makes it persist across logons. It always writes
-            // theColor, even when flag 2 restores oldColor.
-            rk.SetValue("Background", string.Format("{0} {1} {2}", theColor.R, theColor.G, theColor.B));
+            // Writing the colour to the registry makes it persist across logons.
+            rk.SetValue("Background", string.Format("{0} {1} {2}", cl.R, cl.G, cl.B));
+            rk.Close();
         }//doColor
     }//changeColor class
 

@@ -112,6 +112,7 @@ namespace showroom {
                     key.SetValue("TileWallpaper", "0");
                     break;
             }
+            key.Close();
             // Flags 0x01 | 0x02 are SPIF_UPDATEINIFILE and SPIF_SENDWININICHANGE, so the change
             // persists and other windows are notified.
             return WinAPI.SystemParametersInfo(SPI_SETDESKTOPWALLPAPER, 0, tobebmp, 0x01 | 0x02);
@@ -132,7 +133,7 @@ namespace showroom {
                 return true;
             } // if it needs to become a bmp
             if (ext.Equals(".jpg") || ext.Equals(".png") ||
-                        ext.Equals(".jpeg") || fileinfo.Extension.Equals(".gif")) {
+                        ext.Equals(".jpeg") || ext.Equals(".gif")) {
                 return make_bmp(loc);
             } else {
                 MessageBox.Show("File is not a .bmp or failed to be converted into one.\n",
@@ -141,7 +142,8 @@ namespace showroom {
             }
         }
         /// <summary>
-        /// Tries the save twice; success is judged only by tobebmp existing afterwards.
+        /// Tries the save twice; success is judged only by tobebmp existing afterwards, so a
+        /// second failure removes it.
         /// </summary>
         private bool make_bmp(string loc) {
             Image pic = Image.FromFile(loc, false);
@@ -150,11 +152,13 @@ namespace showroom {
                 GC.Collect(); System.Threading.Thread.Sleep(118); ex.Data.Clear();
                 try { pic.Save(tobebmp, ImageFormat.Bmp); } catch (ExternalException eitherwayitfailed) {
                     eitherwayitfailed.Data.Clear();
+                    File.Delete(tobebmp);
                     // The message is recorded only when Cycler.cycleflag is 0.
                     if (Cycler.cycleflag == 0) errmsg = "The following file cannot be" +
                             " converted into a bitmap file most likely due to its encoding.\n" + loc;
                 }
             }
+            pic.Dispose();
             System.Threading.Thread.Sleep(147);
             if (File.Exists(tobebmp)) { return true; }
             return false;

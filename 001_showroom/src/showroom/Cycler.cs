@@ -52,8 +52,8 @@ namespace showroom
             // Dropping and killing the earlier timer, which also clears the list, comes before the
             // rebuild. Without the clear, files from an earlier folder would stay in the list
             // alongside the new ones.
-            alpha = null; //remove the previous one
             kill();
+            alpha = null; //remove the previous one
             cycleflag = 1;
             // For example, hours=1 and minutes=30 give (3600+1800)*1000 = 5,400,000 ms.
             terval = ((double)(hours * 3600) + (double)(minutes * 60)) * 1000; //calculate the number of milliseconds between cycles
@@ -92,22 +92,25 @@ namespace showroom
                     Random des = new Random(); //random object
                     string img = "";
                     // Draws until it gets an existing file that differs from the last one shown.
-                    // Nothing in this class assigns last, so the test only rules out the empty
-                    // string. If none of the files exist, the loop never ends.
+                    // A file that is gone empties the list, so that it is built again below.
                     while (img.Equals("") || img.Equals(last))
                     {
                         try
                         {
                             img = thelist[des.Next(thelist.Count)]; //avoid the exception of crossing beyond the boundaries
                             if (!File.Exists(img)) //may have been deleted since the last time it was referenced
+                            {
+                                thelist.Clear();
                                 img = "";
+                            }
                         }
                         catch (ArgumentOutOfRangeException oof) //cycling list was changed incidentally
                         {
-                            // Rebuilding the list calls pickAFile again, so this recursion can
-                            // change the wallpaper one extra time.
+                            // Rebuilding the list calls pickAFile again, which changes the
+                            // wallpaper, so this call ends here.
                             buildList(); //restructure 
                             oof.Data.Clear();
+                            return;
                         }
                     }//while
                     goNext(img); 
@@ -145,6 +148,8 @@ namespace showroom
             }
             catch (Exception e)
             {
+                if (!fp.Equals(direct)) //a subfolder that cannot be read is passed over
+                    return;
                 string msg = "";
                 if(cycNum == 1)
                     msg = "You must choose a directory with picture files.";
@@ -173,7 +178,11 @@ namespace showroom
 
                 if (File.Exists(img))
                 {
-                    // getPicData sets cycNum and clr from the log before they are used below.
+                    // getPicData sets cycNum and clr from the log before they are used below;
+                    // the chosen style and colour are put back afterwards for the pictures with
+                    // no entry.
+                    int chosen = cycNum;
+                    Color chosenClr = ChangeColor.theColor;
                     getPicData(img);
                     ChangePaper.tobe = img;
                     ChangeColor.theColor = Color.FromArgb(clr);
@@ -181,6 +190,8 @@ namespace showroom
                     cp.func1(img, cp.tobebmp, cycNum, 0);
                     ChangeColor changer = new ChangeColor();
                     changer.doColor(1);
+                    cycNum = chosen;
+                    ChangeColor.theColor = chosenClr;
                 }
             WinAPI.ReduceMemory();
         }//goNext

@@ -56,9 +56,7 @@ namespace showroom
         private void writeCheck(string img, string log, string log2, string conts)
         {
             StreamReader sr = new StreamReader(log); //original log
-            // Opened for append, so any log2.txt left behind would be kept in front of the rebuilt
-            // log.
-            FileStream newFile = new FileStream(log2, FileMode.Append, FileAccess.Write); //temporary log
+            FileStream newFile = new FileStream(log2, FileMode.Create, FileAccess.Write); //temporary log
             while (!sr.EndOfStream)
             {
                 string line1 = sr.ReadLine();

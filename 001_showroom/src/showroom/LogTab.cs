@@ -30,6 +30,7 @@ namespace showroom
             {
                 logTextBox.SelectionFont = new Font("Verdana", 10F, FontStyle.Regular);
                 logTextBox.SelectionColor = Color.Black;
+                logTextBox.SelectionBackColor = logTextBox.BackColor;
                 imagefile = logReader.ReadLine();
                 while ((imagefile.Equals("") || imagefile.Equals("\n")) && !logReader.EndOfStream)
                 {
@@ -282,7 +283,7 @@ namespace showroom
                     // Style words are turned back into numeric codes, and anything unrecognised
                     // becomes 0. A missing line gives a null ReadLine, which is caught below and
                     // written as 0.
-                    line = reader.ReadLine().TrimStart(lipstick);
+                    line = reader.ReadLine()?.TrimStart(lipstick);
 
                     try
                     {

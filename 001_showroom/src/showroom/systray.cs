@@ -700,7 +700,7 @@ namespace showroom
                     // 15:00 + (-6:30) gives 8:30, shown as "Minutes: 8" and "Seconds: 30".
                     TimeSpan toGo = minst+ (dd-dnow);
 
-                    int togoHours = toGo.Hours;
+                    int togoHours = (int)toGo.TotalHours;
                     int togoMin = toGo.Minutes;
                     int togoSec = toGo.Seconds;
                     showTimer.ResetText();
@@ -849,6 +849,7 @@ namespace showroom
                 }
 
                 showTimer.Text = "The Timer is currently set for:\n" + cyc.getHours() + " hours and " + cyc.getMins() + " minutes.";
+                running = 1;
             }
             catch (NullReferenceException ex)
             {
@@ -1001,9 +1002,8 @@ namespace showroom
                 what_file.Text = ofd.FileName;
                 setImgLoc(what_file.Text);
                 Preview.ImageLocation = what_file.Text;
-                // InitialDirectory is not assigned in this method, so the value stored here comes
-                // from the dialog's default.
-                setDir(ofd.InitialDirectory);
+                // The picture's folder becomes the folder to cycle.
+                setDir(Path.GetDirectoryName(ofd.FileName));
                 return true;
             }
             else
@@ -1254,7 +1254,8 @@ namespace showroom
         {
             ColorDialog a = new ColorDialog();
             a.AllowFullOpen = true;
-            a.ShowDialog();
+            if (a.ShowDialog() != DialogResult.OK)
+                return;
             cycClrPrv.Visible = true;
             cycClrPrv.BackColor = a.Color;
             // The cycle color and the single-wallpaper color share ChangeColor.theColor, so

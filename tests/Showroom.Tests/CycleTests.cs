@@ -43,8 +43,8 @@ namespace showroom.Tests
             Field<ComboBox>(form, "cycStyleBox").SelectedIndex = 2;
             Assert.Empty(Answering(() => Click(form, "apply")));
 
-            Assert.True(Cycler.alpha.Enabled);
-            Assert.Equal(60000, Cycler.alpha.Interval);
+            Assert.True(Cycler.timer.Enabled);
+            Assert.Equal(60000, Cycler.timer.Interval);
             AssertShows(red, "2", "0", Color.Black);
 
             Cycler cyc = Field<Cycler>(form, "cyc");
@@ -61,7 +61,7 @@ namespace showroom.Tests
             File.Delete(red);
             File.Delete(blue);
             Assert.Equal(new[] { "" }, Answering(() => Call(cyc, "pickAFile", null, null), Press("OK"))); // "Directory is empty."
-            Assert.False(Cycler.alpha.Enabled);
+            Assert.False(Cycler.timer.Enabled);
         }
 
         [Fact]
@@ -74,7 +74,7 @@ namespace showroom.Tests
 
             Assert.Equal(new[] { "" }, Answering(() => Click(form, "apply"), Press("OK"))); // "Directory is empty."
 
-            Assert.False(Cycler.alpha.Enabled);
+            Assert.False(Cycler.timer.Enabled);
             Assert.Equal("", Wallpaper);
         }
 
@@ -87,15 +87,15 @@ namespace showroom.Tests
                 systray form = Showroom(false);
                 Field<MenuItem>(form, "menu_random").PerformClick();
                 AssertShows(red, "1", "0", Color.Black);
-                Assert.False(Cycler.alpha.Enabled);
+                Assert.False(Cycler.timer.Enabled);
 
                 Field<MenuItem>(form, "menu_Cycle_Next").PerformClick();
                 AssertShows(blue, "1", "1", logged);
-                Assert.True(Cycler.alpha.Enabled);
+                Assert.True(Cycler.timer.Enabled);
 
                 Field<MenuItem>(form, "menu_random").PerformClick();
                 Assert.Equal(red, Cycler.last);
-                Assert.False(Cycler.alpha.Enabled);
+                Assert.False(Cycler.timer.Enabled);
             }
             finally
             {
@@ -126,14 +126,14 @@ namespace showroom.Tests
             Assert.Equal(new[] { "Browse For Folder" },
                     Answering(() => Field<MenuItem>(form, "menu_Cycle_ChooseDir").PerformClick(), Press("OK")));
             AssertShows(red, "1", "0", Color.Black);
-            Assert.True(Cycler.alpha.Enabled);
-            Assert.Equal(15 * 60000, Cycler.alpha.Interval);
+            Assert.True(Cycler.timer.Enabled);
+            Assert.Equal(15 * 60000, Cycler.timer.Interval);
 
             Field<MenuItem>(form, "menu_Cycle_Stop").PerformClick();
-            Assert.False(Cycler.alpha.Enabled);
+            Assert.False(Cycler.timer.Enabled);
             Assert.StartsWith("Timer is currently stopped.", Field<Label>(form, "showTimer").Text);
             Field<MenuItem>(form, "menu_Cycle_Start").PerformClick();
-            Assert.True(Cycler.alpha.Enabled);
+            Assert.True(Cycler.timer.Enabled);
         }
 
         [Fact]
@@ -144,7 +144,7 @@ namespace showroom.Tests
             {
                 Field<MenuItem>(Showroom(false), "menu_Cycle_Start").PerformClick();
                 AssertShows(mine, "1", "0", Color.Black);
-                Assert.Equal(15 * 60000, Cycler.alpha.Interval);
+                Assert.Equal(15 * 60000, Cycler.timer.Interval);
             }
             finally
             {

@@ -34,7 +34,7 @@ namespace showroom.Tests
             Cycler.direct = "";
             Cycler.last = "";
             Cycler.cycNum = 0;
-            Cycler.alpha = null;
+            Cycler.timer = null;
             File.Delete(ShowroomBmp);
             File.Delete(Wallpaper1);
             File.WriteAllText(DesktopState, "wallpaper=\ncolour=0\n");
@@ -42,8 +42,8 @@ namespace showroom.Tests
 
         public void Dispose()
         {
-            if (Cycler.alpha != null)
-                Cycler.alpha.Dispose();
+            if (Cycler.timer != null)
+                Cycler.timer.Dispose();
             foreach (systray form in forms)
             {
                 Field<System.Timers.Timer>(form, "clear").Dispose();

@@ -34,14 +34,14 @@ namespace showroom {
         /// Needs tobe set first; an empty path returns false before any file or registry is
         /// touched.
         /// </summary>
-        public bool func() {
+        public bool apply() {
             if (string.IsNullOrEmpty(tobe)) { return false; }
             paths();
-            if (func1(tobe, tobebmp, num, 1))
+            if (setWallpaper(tobe, tobebmp, num, 1))
                 return true;
             return false;
         }
-        public bool func1(string img1, string img2, int numb, int flag) {
+        public bool setWallpaper(string img1, string img2, int numb, int flag) {
             if (choose(img1) && alter(img2, numb) != 0) {
                 WinAPI.ReduceMemory();
                 return true;

@@ -11,7 +11,7 @@ namespace showroom
         /// Returns {style, colour} as the raw lines of the first matching entry, or null when there
         /// is no log or no match. It assumes every entry has exactly three lines.
         /// </summary>
-        internal static String[] func(string img)
+        internal static String[] findEntry(string img)
         {
             String dirL = Path.Combine(Environment.CurrentDirectory, "log.txt");
             if (!File.Exists(dirL))
@@ -36,6 +36,6 @@ namespace showroom
                 log.Close();
                 return null;
             }//else
-        }//func
+        }//findEntry
     }
 }

@@ -11,7 +11,7 @@ namespace showroom
 {
     class Cycler
     {
-        internal static System.Timers.Timer alpha;  //timer mechanism
+        internal static System.Timers.Timer timer;  //timer mechanism
         /// <summary>
         /// Read as a state flag: 1 while a timer is running, 0 after stop or kill.
         /// </summary>
@@ -24,7 +24,7 @@ namespace showroom
         private int clr = Color.Black.ToArgb(); //color of the outline
         private int minutes = 15; //time between switching
         private int hours = 0; //push back time between switching
-        public double terval; //time between pictures in milliseconds calculated
+        public double interval; //time between pictures in milliseconds calculated
         public DateTime date; //last date and time that a command was recieved for changing the wallpaper
 
         //overall setup
@@ -53,14 +53,14 @@ namespace showroom
             // rebuild. Without the clear, files from an earlier folder would stay in the list
             // alongside the new ones.
             kill();
-            alpha = null; //remove the previous one
+            timer = null; //remove the previous one
             cycleflag = 1;
             // For example, hours=1 and minutes=30 give (3600+1800)*1000 = 5,400,000 ms.
-            terval = ((double)(hours * 3600) + (double)(minutes * 60)) * 1000; //calculate the number of milliseconds between cycles
-            alpha = new System.Timers.Timer(terval);
-            alpha.Enabled = true; //always on
-            alpha.AutoReset = true; //always repeat
-            alpha.Elapsed += new System.Timers.ElapsedEventHandler(pickAFile); //upon intervals call pickAFile
+            interval = ((double)(hours * 3600) + (double)(minutes * 60)) * 1000; //calculate the number of milliseconds between cycles
+            timer = new System.Timers.Timer(interval);
+            timer.Enabled = true; //always on
+            timer.AutoReset = true; //always repeat
+            timer.Elapsed += new System.Timers.ElapsedEventHandler(pickAFile); //upon intervals call pickAFile
             // The list is built once the timer exists, so that an empty folder or a single
             // picture can kill it.
             buildList();
@@ -89,7 +89,7 @@ namespace showroom
                 }
                 else
                 {
-                    Random des = new Random(); //random object
+                    Random random = new Random(); //random object
                     string img = "";
                     // Draws until it gets an existing file that differs from the last one shown.
                     // A file that is gone empties the list, so that it is built again below.
@@ -97,7 +97,7 @@ namespace showroom
                     {
                         try
                         {
-                            img = thelist[des.Next(thelist.Count)]; //avoid the exception of crossing beyond the boundaries
+                            img = thelist[random.Next(thelist.Count)]; //avoid the exception of crossing beyond the boundaries
                             if (!File.Exists(img)) //may have been deleted since the last time it was referenced
                             {
                                 thelist.Clear();
@@ -187,7 +187,7 @@ namespace showroom
                     ChangePaper.tobe = img;
                     ChangeColor.theColor = Color.FromArgb(clr);
                     ChangePaper cp = new ChangePaper();
-                    cp.func1(img, cp.tobebmp, cycNum, 0);
+                    cp.setWallpaper(img, cp.tobebmp, cycNum, 0);
                     ChangeColor changer = new ChangeColor();
                     changer.doColor(1);
                     cycNum = chosen;
@@ -200,9 +200,9 @@ namespace showroom
         {
             try
             {
-                if (alpha.Enabled)
+                if (timer.Enabled)
                 {
-                    alpha.Stop();
+                    timer.Stop();
                 }
             }
             catch (NullReferenceException exe)
@@ -217,9 +217,9 @@ namespace showroom
         {
             try
             {
-                if (!alpha.Enabled)
+                if (!timer.Enabled)
                 {
-                    alpha.Start();
+                    timer.Start();
                 }
             }
             catch (ObjectDisposedException oex)
@@ -239,10 +239,10 @@ namespace showroom
         {
             try
             {
-                if (alpha != null)
+                if (timer != null)
                 {
-                    alpha.Close();
-                    alpha.Dispose();
+                    timer.Close();
+                    timer.Dispose();
                 }
                 thelist.Clear();
             }
@@ -257,7 +257,7 @@ namespace showroom
         //reach into the log to find any preserved data about image properties
         private void getPicData(string img)
         {
-            String[] ret = CheckLog.func(img);
+            String[] ret = CheckLog.findEntry(img);
             if (ret != null)
             {
                 // A style stored as a word is read by its first letter, c, t or s, and mapped to

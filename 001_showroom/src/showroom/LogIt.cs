@@ -14,7 +14,7 @@ namespace showroom
         {
             string directL = Path.Combine(Environment.CurrentDirectory, "log.txt");
             string logFile = Path.Combine(Environment.CurrentDirectory, "log2.txt");
-            myfile(directL);
+            createIfMissing(directL);
             string text = "";
             if (!clr.IsEmpty)
             {
@@ -42,14 +42,14 @@ namespace showroom
             return encoding.GetBytes(str);
         }
         //makes sure the log file exists for writing purposes
-        private void myfile(string file)
+        private void createIfMissing(string file)
         {
             if (!File.Exists(file))
             {
                 FileStream f = File.Open(file, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                 f.Close();
             }
-        }//myfile
+        }//createIfMissing
         //helper method to iterate over the entire log file, copying every entry
         //except the img's previous appearance to a temporary file and
         //appending the new entry

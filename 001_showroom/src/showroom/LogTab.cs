@@ -10,7 +10,7 @@ namespace showroom
     //to allow the user to change associated values
     class LogTab
     {
-        private RichTextBox tex; //temporary holder to hold onto the reference of the log box
+        private RichTextBox logBox; //temporary holder to hold onto the reference of the log box
         private string logtemp = Path.Combine(Environment.CurrentDirectory, "logtemp.txt");
         private string log = Path.Combine(Environment.CurrentDirectory, "log.txt");
         private string logold = Path.Combine(Environment.CurrentDirectory, "logold.txt");
@@ -83,7 +83,7 @@ namespace showroom
                         try
                         {
                             // Maps the numeric codes 1 to Tiled and 2 to Stretched, and every
-                            // other number to Centered. savesave writes the reverse mapping, so
+                            // other number to Centered. writeLog writes the reverse mapping, so
                             // the two must change together.
                             if (int.Parse(style) == 1)
                                 style = "Tiled";
@@ -113,12 +113,12 @@ namespace showroom
             fs.Flush();
             logReader.Close();
             fs.Close();
-            // Keeps a reference to the box so that savesave later writes back exactly the text the
+            // Keeps a reference to the box so that writeLog later writes back exactly the text the
             // user sees and edits.
-            tex = logTextBox;
+            logBox = logTextBox;
         }//tabLogGenerator
         //used to remove "A", "R", "G", "B" characters from the log and to retreive their values as integers
-        private static int[] lotofwork(string col)
+        private static int[] parseArgb(string col)
         {
             string a = "0";
             string r = "0";
@@ -136,22 +136,22 @@ namespace showroom
                     {
                         case 'a':
                             {
-                                a = casework(a, col, i);
+                                a = readChannel(a, col, i);
                                 break;
                             }
                         case 'r':
                             {
-                                r = casework(r, col, i);
+                                r = readChannel(r, col, i);
                                 break;
                             }
                         case 'g':
                             {
-                                g = casework(g, col, i);
+                                g = readChannel(g, col, i);
                                 break;
                             }
                         case 'b':
                             {
-                                b = casework(b, col, i);
+                                b = readChannel(b, col, i);
                                 break;
                             }
                     }//switch
@@ -173,8 +173,8 @@ namespace showroom
             }
             return ret;
         }
-        //stitches together values found in lotofwork
-        private static string casework(string col, string info, int pos)
+        //stitches together values found in parseArgb
+        private static string readChannel(string col, string info, int pos)
         {
             col = info[pos + 1].ToString();
             try
@@ -203,7 +203,7 @@ namespace showroom
             {
                 if (str.ToLower()[0].Equals('c'))
                 {
-                    int[] rgb = lotofwork(str);
+                    int[] rgb = parseArgb(str);
                     for (var i = 0; i < rgb.Length; i++)
                     {
                         if (rgb[i] > 255)
@@ -240,13 +240,13 @@ namespace showroom
             DialogResult dr = MessageBox.Show("Any change that did not directly match the format\nwill result in a loss of the entire log that cannot be undone.", "Showroom: Warning!", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
             if (dr.Equals(DialogResult.Yes))
             {
-                savesave();
+                writeLog();
             }
         }//save()
         //writes it back to the harddrive if the user says so
-        private void savesave()
+        private void writeLog()
         {
-            char[] lipstick = { '\t', ' ' }; //special characters to remove
+            char[] indent = { '\t', ' ' }; //special characters to remove
 
             if (File.Exists(logtemp))
                 File.Delete(logtemp);
@@ -254,7 +254,7 @@ namespace showroom
             // lines per entry are path, style (indented by a tab) and colour (indented by a tab).
             FileStream fs = new FileStream(Path.Combine(Environment.CurrentDirectory, "log2.txt"), FileMode.Create, FileAccess.Write);
             StreamWriter sw = new StreamWriter(fs);
-            sw.Write(tex.Text);
+            sw.Write(logBox.Text);
             fs.Flush();
             sw.Flush();
             sw.Close();
@@ -283,7 +283,7 @@ namespace showroom
                     // Style words are turned back into numeric codes, and anything unrecognised
                     // becomes 0. A missing line gives a null ReadLine, which is caught below and
                     // written as 0.
-                    line = reader.ReadLine()?.TrimStart(lipstick);
+                    line = reader.ReadLine()?.TrimStart(indent);
 
                     try
                     {
@@ -302,7 +302,7 @@ namespace showroom
                     }//catch
                     try
                     {
-                        line = reader.ReadLine().TrimStart(lipstick);
+                        line = reader.ReadLine().TrimStart(indent);
                         Color rgb = findColor(line);
                         writer.WriteLine(rgb.ToString());
                     }//try

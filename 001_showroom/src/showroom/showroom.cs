@@ -34,9 +34,9 @@ namespace showroom {
                 if (principal.IsInRole(WindowsBuiltInRole.Administrator)) {
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
-                    systray sneed = new systray();
-                    Application.Run(sneed);
-                    sneed.Close();
+                    systray tray = new systray();
+                    Application.Run(tray);
+                    tray.Close();
                 } else {
                     MessageBox.Show("You must be logged in under an administrator " +
                                     "account for Showroom to operate.",

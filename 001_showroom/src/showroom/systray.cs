@@ -575,7 +575,7 @@ namespace showroom
             this.menu_random,
             this.menu_choose_file,
             this.menu_Cycle_Options});
-            this.menu_aMain.Popup += new System.EventHandler(this.contextMenu1_Popup);
+            this.menu_aMain.Popup += new System.EventHandler(this.menu_aMain_Popup);
             // 
             // menu_exit
             // 
@@ -813,9 +813,9 @@ namespace showroom
         {
             try
             {
-                // Cycler.alpha is static, so this stops whatever cycle it holds. If there is none,
+                // Cycler.timer is static, so this stops whatever cycle it holds. If there is none,
                 // the NullReferenceException branch reports it.
-                Cycler.alpha.Stop();
+                Cycler.timer.Stop();
                 showTimer.Text = "Timer is currently stopped.\nLast timer was set for:\n" + cyc.getHours() + " hours and " + cyc.getMins() + " minutes.";
                 myicon.ShowBalloonTip(5000, "Showroom", "Cycle has been stopped.", ToolTipIcon.Info);
             }
@@ -861,7 +861,7 @@ namespace showroom
         #endregion menu cycling options
         #region Exit Menu Items
         //exit stuff, menu stuff
-        private void contextMenu1_Popup(object sender, System.EventArgs e)
+        private void menu_aMain_Popup(object sender, System.EventArgs e)
         {
         }
 
@@ -959,11 +959,11 @@ namespace showroom
         /// <param name="e"></param>
         private void menu_choose_file_Click(object sender, System.EventArgs e)
         {
-            if (open_file_button_Click2())
+            if (chooseFile())
             {
                 // A log hit supplies the style index as text in log[0] and the logged color in
                 // log[1]. A non-numeric index throws from Int32.Parse.
-                string[] log = CheckLog.func(getImgLoc());
+                string[] log = CheckLog.findEntry(getImgLoc());
                 if (log != null)
                 {
                     setNum(Int32.Parse(log[0]));
@@ -981,10 +981,10 @@ namespace showroom
         /// <param name="e">This would be an event_handler</param>
         private void open_file_button_Click(object sender, System.EventArgs e)
         {
-            open_file_button_Click2();
+            chooseFile();
         }
 
-        public bool open_file_button_Click2()
+        public bool chooseFile()
         {
             OpenFileDialog ofd = new OpenFileDialog();
             ofd.Multiselect = false;
@@ -1140,7 +1140,7 @@ namespace showroom
                 else
                 {
                     ChangePaper cp = new ChangePaper();
-                    if (cp.func() == true)
+                    if (cp.apply() == true)
                     {
                         ChangeColor cc = new ChangeColor();
                         // The color is set before the paper is confirmed. If cp.yesno() returns

@@ -25,8 +25,8 @@ namespace showroom
             int[] colE = { ColorTranslator.ToWin32(cl) }; //determines the outline color and 
                                                           //prepares it to be sent out according
                                                           //to the rules of Windows
-            oldColor = ColorTranslator.FromWin32(WinAPI.GetSysColor(1));
-            WinAPI.SetSysColors(1, COLOR_DESKTOP, colE);
+            oldColor = ColorTranslator.FromWin32(WinAPI.GetSysColor(COLOR_DESKTOP[0]));
+            WinAPI.SetSysColors(COLOR_DESKTOP.Length, COLOR_DESKTOP, colE);
             RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Control Panel\Colors", true);
             // Writing the colour to the registry makes it persist across logons.
             rk.SetValue("Background", string.Format("{0} {1} {2}", cl.R, cl.G, cl.B));

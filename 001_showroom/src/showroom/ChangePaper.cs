@@ -13,7 +13,7 @@ namespace showroom {
     /// wall0 so the choice can be undone in yesno().
     /// </summary>
     internal class ChangePaper {
-        private const int SPI_SETDESKTOPWALLPAPER = 20;
+        private const int SPI_SETDESKWALLPAPER = 20;
         private const int SPIF_UPDATEINIFILE = 0x1;
         private const int SPIF_SENDWININICHANGE = 0x2;
         private const int SPI_GETDESKWALLPAPER = 0x73;
@@ -113,9 +113,8 @@ namespace showroom {
                     break;
             }
             key.Close();
-            // Flags 0x01 | 0x02 are SPIF_UPDATEINIFILE and SPIF_SENDWININICHANGE, so the change
-            // persists and other windows are notified.
-            return WinAPI.SystemParametersInfo(SPI_SETDESKTOPWALLPAPER, 0, tobebmp, 0x01 | 0x02);
+            // With these flags the change persists and other windows are notified.
+            return WinAPI.SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, tobebmp, SPIF_UPDATEINIFILE | SPIF_SENDWININICHANGE);
         }
         /// <summary>
         /// Records loc in Cycler.last, then puts a bitmap at tobebmp, by copy for .bmp or by
@@ -175,13 +174,13 @@ namespace showroom {
                     // Pointing tobebmp at wall0 keeps later reads of tobebmp on the restored
                     // picture.
                     tobebmp = wall0;
-                    WinAPI.SystemParametersInfo(SPI_SETDESKTOPWALLPAPER, 0, wall0, 0x01 | 0x02);
+                    WinAPI.SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, wall0, SPIF_UPDATEINIFILE | SPIF_SENDWININICHANGE);
                     File.Delete(wall0);
                 } else if (File.Exists(bliss)) {
-                    WinAPI.SystemParametersInfo(SPI_SETDESKTOPWALLPAPER, 0, bliss,
-                            0x1 | 0x2);
+                    WinAPI.SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, bliss,
+                            SPIF_UPDATEINIFILE | SPIF_SENDWININICHANGE);
                 } else {
-                    WinAPI.SystemParametersInfo(SPI_SETDESKTOPWALLPAPER, 0, null, 0x1 | 0x2);
+                    WinAPI.SystemParametersInfo(SPI_SETDESKWALLPAPER, 0, null, SPIF_UPDATEINIFILE | SPIF_SENDWININICHANGE);
                 }
                 return false;
             }

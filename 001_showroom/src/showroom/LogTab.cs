@@ -252,7 +252,7 @@ namespace showroom
                 File.Delete(logtemp);
             // The edited text is first dumped to log2.txt and then re-read line by line. Its three
             // lines per entry are path, style (indented by a tab) and colour (indented by a tab).
-            FileStream fs = new FileStream(Path.Combine(Environment.CurrentDirectory, "log2.txt"), FileMode.Create, FileAccess.Write);
+            FileStream fs = new FileStream(log2, FileMode.Create, FileAccess.Write);
             StreamWriter sw = new StreamWriter(fs);
             sw.Write(logBox.Text);
             fs.Flush();

@@ -94,8 +94,7 @@ namespace showroom {
             // Throws if WallpaperStyle is absent or not an integer string.
             oldnum = Int32.Parse((string)key.GetValue("WallpaperStyle",
                 null, RegistryValueOptions.DoNotExpandEnvironmentNames));
-            int k = num;
-            switch (k) {
+            switch (num) {
                 // 2 sets style 2 without tiling; 1 tiles; 0 and any other value set style 1
                 // without tiling.
                 case 2:

@@ -25,8 +25,8 @@ namespace showroom
                     if (line.Equals(img))
                     {
                         string[] holder = new string[2];
-                        holder[0] = String.Copy(log.ReadLine());
-                        holder[1] = String.Copy(log.ReadLine()); //new references
+                        holder[0] = log.ReadLine();
+                        holder[1] = log.ReadLine();
                         log.Close();
                         return holder;
                     }

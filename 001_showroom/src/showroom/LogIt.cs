@@ -18,13 +18,11 @@ namespace showroom
             string text = "";
             if (!clr.IsEmpty)
             {
-                int b = clr.ToArgb();
-                text = b.ToString();
+                text = clr.ToArgb().ToString();
             }
             else
             {
-                int b = Color.Black.ToArgb();
-                text = b.ToString();
+                text = Color.Black.ToArgb().ToString();
             }
             // Each entry is always three lines: path, numeric style and ARGB integer.
             string Contents = img + "\n" + type + "\n" + text + "\n";

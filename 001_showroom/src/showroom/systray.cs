@@ -1,31 +1,6 @@
 using System;
 using Timer = System.Timers.Timer;
-using FolderBrowserDialog = System.Windows.Forms.FolderBrowserDialog;
-using MessageBox = System.Windows.Forms.MessageBox;
-using MenuItem = System.Windows.Forms.MenuItem;
-using Button = System.Windows.Forms.Button;
-using PictureBox = System.Windows.Forms.PictureBox;
-using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
-using PictureBoxSizeMode = System.Windows.Forms.PictureBoxSizeMode;
-using SFB = System.Windows.Forms.Screen;
-using UpDownBase = System.Windows.Forms.UpDownBase;
-using Environment = System.Environment;
-using FormWindowState = System.Windows.Forms.FormWindowState;
-using ImageLayout = System.Windows.Forms.ImageLayout;
-using Color = System.Drawing.Color;
-using Path = System.IO.Path;
-using IOException = System.IO.IOException;
-using DirectoryNotFoundException = System.IO.DirectoryNotFoundException;
-using NullReferenceException = System.NullReferenceException;
-using DialogResult = System.Windows.Forms.DialogResult;
-using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
-using MessageBoxIcon = System.Windows.Forms.MessageBoxIcon;
-using MessageBoxDefaultButton = System.Windows.Forms.MessageBoxDefaultButton;
-using LinkLabelLinkClickedEventArgs = System.Windows.Forms.LinkLabelLinkClickedEventArgs;
-using LinkLabelLinkClickedEventHandler = System.Windows.Forms.LinkLabelLinkClickedEventHandler;
 using Thread = System.Threading.Thread;
-using Win32Exception = System.ComponentModel.Win32Exception;
-using WarningException = System.ComponentModel.WarningException;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -33,7 +8,6 @@ using System.IO;
 using System.Diagnostics;
 using System.Text;
 using System.Timers;
-using showroom;
 
 namespace showroom
 {
@@ -744,7 +718,7 @@ namespace showroom
             // executable.
             string help = Path.Combine(Environment.CurrentDirectory, "help\\help.html");
 
-            if (File.Exists(help) == true)
+            if (File.Exists(help))
             {
                 System.Diagnostics.Process.Start(help);
                 hlpevent.Handled = true;
@@ -926,7 +900,7 @@ namespace showroom
             // into My Pictures.
             setDir(d.SelectedPath);
             // The text box only mirrors the choice while the timer tab has focus.
-            if (tabTimer.ContainsFocus == true)
+            if (tabTimer.ContainsFocus)
                 cycDirTextBox.Text = d.SelectedPath;           
         }
 
@@ -1140,7 +1114,7 @@ namespace showroom
                 else
                 {
                     ChangePaper cp = new ChangePaper();
-                    if (cp.apply() == true)
+                    if (cp.apply())
                     {
                         ChangeColor cc = new ChangeColor();
                         // The color is set before the paper is confirmed. If cp.yesno() returns
@@ -1198,7 +1172,7 @@ namespace showroom
 
         private void colorButton_Click(object sender, EventArgs e)
         {
-            DialogResult ds = openColors.ShowDialog();
+            openColors.ShowDialog();
             // Color is read even if the dialog was cancelled, in which case it keeps its previous
             // value.
             Color c = openColors.Color;
@@ -1312,8 +1286,8 @@ namespace showroom
         /// The screen size is divided by val and truncated, e.g. 1920 / 2.0 gives 960, and 1920 /
         /// 7.0 gives 274.
         /// </summary>
-        private int xscreen(double val) { return (int)(SFB.PrimaryScreen.Bounds.Width / val); }
-        internal int yscreen(double val) { return (int)(SFB.PrimaryScreen.Bounds.Height / val); }
+        private int xscreen(double val) { return (int)(Screen.PrimaryScreen.Bounds.Width / val); }
+        internal int yscreen(double val) { return (int)(Screen.PrimaryScreen.Bounds.Height / val); }
 
         private void setColor( Color col )
         {

@@ -885,9 +885,8 @@ namespace showroom
         {
             FolderBrowserDialog d = new FolderBrowserDialog();
 
-            // Both tests compare against the same empty string. getDir never returns empty here
-            // because it substitutes My Pictures first.
-            if (getDir().Equals(String.Empty) || getDir().Equals(""))
+            // getDir never returns empty here because it substitutes My Pictures first.
+            if (getDir().Equals(""))
                 d.ShowDialog();
             else
             {
